@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// Quits on Return, a left click, or after 4 seconds.
+/// </summary>
+public class Credits : MonoBehaviour
+{
+    #region Private NonSerialized Fields
+    float currentTimePassed = 0;
+    float durationOfCredits = 4f;
+    #endregion
+
+
+
+    void Update()
+    {
+        if(Input.GetKeyDown(KeyCode.Return) || Input.GetMouseButtonDown(0) || currentTimePassed >= durationOfCredits)
+		{
+            FinalQuit();
+        }
+        // Time.deltaTime is scaled, so a zero timeScale left over from pausing would stop the
+        // timeout.
+        currentTimePassed += Time.deltaTime;
+
+
+    }
+
+    private void FinalQuit()
+    {
+        Application.Quit();
+    }
+}

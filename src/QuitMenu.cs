@@ -1,0 +1,41 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// Quit confirmation. No goes back to the menu for the current module, and Yes loads the credits
+/// scene.
+/// </summary>
+public class QuitMenu : BaseMenu
+{
+    #region Serialized Fields
+    [SerializeField] private SceneLoadUnload sceneLoader = default;
+    #endregion
+
+    public void OnPressNo()
+	{
+        switch (SceneLoadUnload.currentModule)
+        {
+            case CurrentModule.MenuModule:
+                {
+                    sceneLoader.MenuSwitcher(Menus.Main);
+                }
+                break;
+            case CurrentModule.GameModule:
+                {
+                    sceneLoader.MenuSwitcher(Menus.Pause);
+                }
+                break;
+            default:
+                Debug.LogError("CurrentModule Error OnPressNo @ Quit");
+                break;
+        }
+
+    }
+    public void OnPressYes()
+	{
+        // A single-mode load replaces every open scene, including the loader itself unless it is
+        // kept alive elsewhere.
+        sceneLoader.ChooseSceneToLoad(Scenes.Credits, SceneLoadUnload.currentModule);
+    }
+}
