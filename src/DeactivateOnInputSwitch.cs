@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ZalleLio.Dialogue;
 
 [RequireComponent(typeof(Switch))]
 public class DeactivateOnInputSwitch : MonoBehaviour

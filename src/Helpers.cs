@@ -1,5 +1,4 @@
 using UnityEngine;
-using MenuAndSceneSwitching;
 
 public class Helpers
 {

@@ -3,8 +3,6 @@ using UnityEngine;
 /// <summary>
 /// Opening moves the door down toward min; closing moves it up toward max.
 /// </summary>
-public enum DOOR_STATE { CLOSED, CLOSING, OPEN, OPENING };
-
 public class Obstacle_Door : MonoBehaviour
 {
     public DOOR_STATE state;

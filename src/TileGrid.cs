@@ -125,21 +125,6 @@ public enum TILE_DEFS
     NUM_TILEDEFS        = 128,
 }
 
-public enum SWITCH_ROTATION{
-    NONE,
-    LEFT,
-    RIGHT,
-    AROUND
-}
-
-public enum SWITCH_TYPE
-{
-    SWITCH_I,
-    SWITCH_L,
-    SWITCH_T,
-    SWITCH_X 
-}
-
 public enum TILE_PIECE
 {
     NONE,

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MenuAndSceneSwitching;
 
 public class WinStateFader : MonoBehaviour
 {
