@@ -46,14 +46,14 @@ public class DoorSensor : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // On layer 0 the "WAIT" state hides the sensor. Any other state shows it each frame, even
-        // after deactivate().
+        // On layer 0 the "WAIT" state hides the sensor. Any other state shows it each frame while
+        // scanning.
         if (anim_scanning != null && anim_scanning.GetCurrentAnimatorStateInfo(0).IsName("WAIT"))
         {
             Debug.Log("WAIT");
             sensor.SetActive(false);
         }
-        else
+        else if (is_scanning)
         {
             sensor.SetActive(true);
         }

@@ -91,8 +91,8 @@ public class Obstacle_Door : MonoBehaviour
 
         // Signed step, e.g. speed 5 at 0.02 s per frame moves 0.1 down while opening.
         p.y = p.y
-            + Time.deltaTime * speed_open
-                * (state == DOOR_STATE.OPENING ? -1 : 1);
+            + Time.deltaTime
+                * (state == DOOR_STATE.OPENING ? -speed_open : speed_close);
 
         // On passing a bound the door snaps to it instead of overshooting.
         if (state == DOOR_STATE.OPENING && p.y <= min)
