@@ -18,9 +18,7 @@ public class Credits : MonoBehaviour
 		{
             FinalQuit();
         }
-        // Time.deltaTime is scaled, so a zero timeScale left over from pausing would stop the
-        // timeout.
-        currentTimePassed += Time.deltaTime;
+        currentTimePassed += Time.unscaledDeltaTime;
 
 
     }

@@ -64,8 +64,7 @@ public class SceneLoadUnload : MonoBehaviour
         m_IsPaused = true;
         m_TransluscentMenubackground.SetActive(true);
         MenuSwitcher(Menus.Pause);
-        // A zero time scale freezes Time.deltaTime, which pauses the switch animations and the
-        // credits timer.
+        // A zero time scale freezes Time.deltaTime, which pauses the switch animations.
         Time.timeScale = 0;
         
     }

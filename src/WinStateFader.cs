@@ -37,11 +37,10 @@ public class WinStateFader : MonoBehaviour
             new_col.a = new_a;
             img.color = new_col;
 
-            // Past full opacity the main menu loads once; clearing the flag stops a repeat. Needs
-            // an object named MenuAndSceneSwitcher.
+            // Past full opacity the main menu loads once; clearing the flag stops a repeat.
             if(new_a > 1.0f)
             {
-                SceneLoadUnload ls = GameObject.Find("MenuAndSceneSwitcher").GetComponent<SceneLoadUnload>() as SceneLoadUnload;
+                SceneLoadUnload ls = GameObject.Find("SceneLoadUnload").GetComponent<SceneLoadUnload>() as SceneLoadUnload;
 
                 ls.ChooseSceneToLoad(Scenes.MainMenu, CurrentModule.GameModule);
                 ls.MenuSwitcher(Menus.Main);
