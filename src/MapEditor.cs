@@ -36,6 +36,7 @@ public class MapEditor : MonoBehaviour
 
     void save_tilemap (Tilemap map, TextAsset txtfile)
     {
+        map.save_to_disk("Assets/levels_txt/" + txtfile.name + ".txt");
     }
 
     void save_to_disk()
@@ -95,6 +96,7 @@ public class MapEditor : MonoBehaviour
     {
         Debug.Log("panel OK!");
         this.panel_save_as.SetActive(false);
+        save_to_disk();
     }
 
     GridPosition gridpos_from_worldpos (Tilemap tmap, Vector3 wpos)

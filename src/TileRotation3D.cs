@@ -33,9 +33,7 @@ public class TileRotation3D : MonoBehaviour {
 		int yy = y * y;
 		int zz = z * z;
 
-		// Vertical wins when it beats either horizontal axis, not both. For (10,5,1), yy=25 >=
-		// zz=1 gives UP even though x is larger.
-		if (y != 0 && (yy >= xx || yy >= zz)) {
+		if (y != 0 && (yy >= xx && yy >= zz)) {
 			if (y < 0) {
 				return ROT_DIR.DN;
 			} else {

@@ -164,7 +164,7 @@ public class Tilemap : MonoBehaviour {
 				// alone would find the same template and do nothing.
 				destroy_tile (pos);
 				Destroy (curr.obj);
-				paint_tile (pos, ctpl);
+				paint_tile (pos, ctpl, curr.is_masked);
 			}
 		}
 	}
