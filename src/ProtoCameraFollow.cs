@@ -172,17 +172,15 @@ public class ProtoCameraFollow : MonoBehaviour
         Quaternion header = Quaternion.identity;
         Quaternion lastHeader = Quaternion.identity;
         float header_coef;
-        // Reads the Rigidbody before the null check below, so a follow target without one fails
-        // here.
-        header_coef = follow.GetComponent<Rigidbody>().velocity.magnitude / max_speed;
-        // Squares twice the speed ratio, e.g. speed 1.5 of 3 gives (2 * 0.5)^2 = 1.
-        header_coef = Mathf.Pow(2.0f * header_coef, 2.0f);
         bool first_disaster = false;
         bool second_action = false;
         //header
         if (follow_rigidbody_rotation && follow.GetComponent<Rigidbody>() != null)
         {
             second_action = true;
+            header_coef = follow.GetComponent<Rigidbody>().velocity.magnitude / max_speed;
+            // Squares twice the speed ratio, e.g. speed 1.5 of 3 gives (2 * 0.5)^2 = 1.
+            header_coef = Mathf.Pow(2.0f * header_coef, 2.0f);
             Quaternion head_target_quat = follow.transform.rotation;
             Quaternion head_current_quat = transform.rotation;
 

@@ -87,8 +87,9 @@ namespace UnityEngine
             2f * MathF.Acos(Mathf.Min(MathF.Abs(Dot(a, b)), 1f)) * Mathf.Rad2Deg;
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t) =>
             new Quaternion(SN.Quaternion.Slerp(a.Num, b.Num, Mathf.Clamp01(t)));
+        // A zero result (towards a default quaternion) gives identity, not NaN.
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) =>
-            new Quaternion(SN.Quaternion.Normalize(SN.Quaternion.Lerp(a.Num, b.Num, Mathf.Clamp01(t))));
+            SN.Quaternion.Lerp(a.Num, b.Num, Mathf.Clamp01(t)) is var q && q.Length() > 1e-5f ? new Quaternion(SN.Quaternion.Normalize(q)) : identity;
         public static Quaternion Inverse(Quaternion q) => new Quaternion(SN.Quaternion.Inverse(q.Num));
         public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
         {
