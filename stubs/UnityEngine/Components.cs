@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration }
 
     /// <summary>Plain physics: forces change velocity, velocity moves the body. No gravity, no
     /// collisions: the host sends those messages.</summary>
@@ -20,22 +20,11 @@ namespace UnityEngine
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
-        public void AddForce(Vector3 f) => AddForce(f, ForceMode.Force);
-        public void AddForce(Vector3 f, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: force += f / mass; break;
-                case ForceMode.Acceleration: force += f; break;
-                case ForceMode.Impulse: velocity += f / mass; break;
-                case ForceMode.VelocityChange: velocity += f; break;
-            }
-        }
+        public void AddForce(Vector3 f) { force += f / mass; }
         public void AddRelativeTorque(Vector3 t, ForceMode mode)
         {
             Vector3 w = rotation * t;
-            if (mode == ForceMode.Acceleration || mode == ForceMode.Force) torque += mode == ForceMode.Force ? w / mass : w;
-            else angularVelocity += mode == ForceMode.Impulse ? w / mass : w;
+            torque += mode == ForceMode.Force ? w / mass : w;
         }
         public void MovePosition(Vector3 p) => position = p;
         public void MoveRotation(Quaternion r) => rotation = r;
@@ -61,7 +50,6 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public Vector3 point;
         public Vector3 normal;
     }
 
@@ -81,7 +69,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float pitch = 1f;
-        public float volume = 1f;
         public bool playOnAwake = true;
         [NonSerialized] bool playing;
         public bool isPlaying => playing;
@@ -201,7 +188,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
+        const float fieldOfView = 60f;
         /// <summary>The enabled camera on an active object tagged MainCamera.</summary>
         public static Camera main
         {

@@ -11,7 +11,7 @@ using UnityEngine.Events;
 namespace UnityEngine
 {
     [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52 }
+    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSaveInEditor = 4, NotEditable = 8, DontSave = 52 }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
@@ -167,7 +167,6 @@ namespace UnityEngine
                 Host.Call(this, value ? "OnEnable" : "OnDisable", null);
             }
         }
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
         internal bool enabledRaw { set => m_Enabled = value; }
     }
 

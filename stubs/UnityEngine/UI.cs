@@ -18,15 +18,13 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         float m_Value;
-        public float minValue = 0f;
-        public float maxValue = 1f;
         public UnityEvent<float> onValueChanged = new UnityEvent<float>();
         public float value
         {
             get => m_Value;
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
+                float v = Mathf.Clamp01(value);
                 if (v == m_Value) return;
                 m_Value = v;
                 onValueChanged.Invoke(v);
