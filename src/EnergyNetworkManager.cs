@@ -147,17 +147,12 @@ class EnergyNetworkManager : MonoBehaviour
     }
 
     // Use this for initialization
-    void Awake()
-    {
-        // Only nodes connected to this object's conductor when Awake runs are registered; links
-        // made later are not picked up.
-        Conductor start = this.GetComponent<Conductor>();
-        this.traverse(null, start);
-    }
-
-
     void Start()
     {
+        // Runs after every Conductor's Awake has made its links two-way; only nodes connected to
+        // this object's conductor at Start are registered, links made later are not picked up.
+        Conductor start = this.GetComponent<Conductor>();
+        this.traverse(null, start);
     }
 
     /// <summary>

@@ -72,7 +72,7 @@ public class Conductor : MonoBehaviour {
         {
             this.debug_log = true;
         }
-        // Makes the links symmetric before the manager traverses them in its own Awake.
+        // Makes the links symmetric before the manager traverses them in its Start.
         this.fix_connections();
     }
 
@@ -244,9 +244,9 @@ public class Conductor : MonoBehaviour {
                 Debug.Log("[CONSUMER : " + this.name + " ] received " + amount + " energy");
             }
 
-            // First pass draws only from providers; the second pass with again true also lets
-            // batteries supply.
-            bool _res = this.conduct_consume(this, this, this.consume_amount, false);
+            // A consumer already served this frame keeps its power; otherwise the first pass draws
+            // only from providers and the second pass with again true also lets batteries supply.
+            bool _res = this.consume_sucessful || this.conduct_consume(this, this, this.consume_amount, false);
 
             if (!_res)
             {

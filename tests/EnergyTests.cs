@@ -76,7 +76,8 @@ public class EnergyTests : World
         var fill = Make("fill", a.transform, true).transform; var nofill = Make("nofill", a.transform, true).transform;
         acc.sfx_charge = Make("c", null, true).AddComponent<AudioSource>();
         acc.sfx_discharge = Make("d", null, true).AddComponent<AudioSource>();
-        a.gameObject.AddComponent<EnergyNetworkManager>();
+        // The link is set on the battery's side only, and the provider's manager wakes first.
+        p.gameObject.AddComponent<EnergyNetworkManager>();
         net.SetActive(true);
         var ch = acc.sfx_charge;
         Host.Frame(); Assert.True(ch.isPlaying); ch.Stop();
@@ -89,6 +90,11 @@ public class EnergyTests : World
         p.disconnect(a); a.WEST = null; a.EAST = k; a.fix_connections();
         Frames(2);
         Assert.Equal(1, acc.store); Assert.True(n[0] > 0); Assert.True(acc.sfx_discharge.isPlaying);
+
+        // Beside the provider again, the battery's second delivery in a frame keeps it on.
+        n[1] = 0; a.WEST = p; a.fix_connections();
+        Frames(3);
+        Assert.Equal(0, n[1]); Assert.Equal(1, acc.store);
         NoErr();
     }
 
