@@ -81,8 +81,7 @@ public class DoorSides : MonoBehaviour
 
             if (events != null)
             {
-                // OPENING is reported here, and again when the animator is first seen in OPENING
-                // while state is still CLOSED.
+                // OPENING is reported here only; the animator reaching OPENING plays the open sound.
                 events.receive_door_state(DOOR_STATE.OPENING);
             }
         }
@@ -152,10 +151,6 @@ public class DoorSides : MonoBehaviour
                 if (prev_state == DOOR_STATE.CLOSED)
                 {
                     play_sfx(_sfx_open);
-                    if (events != null)
-                    {
-                        events.receive_door_state(DOOR_STATE.OPENING);
-                    }
                 }
 
                 state = DOOR_STATE.OPENING;

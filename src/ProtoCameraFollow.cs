@@ -157,8 +157,8 @@ public class ProtoCameraFollow : MonoBehaviour
             float min_abs_dist = Mathf.Max(min_dist, abs_min_dist);
             float max_abs_dist = Mathf.Max(max_dist, abs_max_dist);
             Vector3 childpos = actual_camera.transform.localPosition;
-            // Speed lowers only the first term, so the larger max bound usually wins the Max.
-            float new_z = - Mathf.Max(min_abs_dist - follow_speed, max_abs_dist);
+            // The distance grows with speed from the min bound and stays within the max bound.
+            float new_z = - Mathf.Min(min_abs_dist + follow_speed, max_abs_dist);
             float diff_z = new_z - childpos.z;
             // Eases 2% of the remaining gap per step rather than snapping the zoom.
             childpos.z = childpos.z + diff_z * 0.02f;

@@ -26,7 +26,7 @@ public class RopeConnectorArmature : MonoBehaviour {
         offset_to_head = transform.position - head.transform.position;
 
         position_segments();
-        Vector3 first_pos = head_body.transform.position;
+        head_prev_pos = head.transform.position;
 	}
 	
 	void FixedUpdate () {

@@ -231,14 +231,19 @@ public class SceneLoadUnload : MonoBehaviour
     private void LoadScene(int sceneIndex)
     {
         SceneManager.LoadScene(sceneIndex);
-        // Subscribes once per call and never unsubscribes, so each load adds another handler.
-        // After four additive loads, every later scene load fires OnSceneLoaded four more times.
+        // Removed first, so one handler stays however many loads subscribe; OnDestroy drops it.
+        SceneManager.sceneLoaded -= OnSceneLoaded;
         SceneManager.sceneLoaded += OnSceneLoaded;
     }
     public void LoadSceneAdditive(int sceneIndex)
     {
         SceneManager.LoadScene(sceneIndex, LoadSceneMode.Additive);
+        SceneManager.sceneLoaded -= OnSceneLoaded;
         SceneManager.sceneLoaded += OnSceneLoaded;
+    }
+    private void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
     }
     public void UnloadScene(int sceneIndex)
     {

@@ -98,6 +98,11 @@ public class CraftTests : World
         t.AddComponent<Rigidbody>().velocity = new Vector3(0, 0, 3);
         Host.Frame();
         Assert.InRange(rig.transform.forward.x, 0.2f, 0.4f);
+        // With its own bounds (5 to 25), a rig's distance eases toward 5 + speed.
+        var rig2 = Rig(out ProtoCameraFollow f2, out var cam2, t);
+        f2.dist_by_velocity = true; rig2.SetActive(true);
+        Host.Frame();
+        Assert.Equal(-8f * 0.02f, cam2.transform.localPosition.z, 4);
         Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
     }
 
@@ -170,5 +175,14 @@ public class CraftTests : World
         Frames(100);
         float z = head.transform.position.z;
         foreach (var s in segs) { Assert.InRange(s.position.z, 2f, z - 0.5f); z = s.position.z; }
+
+        // With rotation_by_pos_delta, the first step measures a resting head from where it started.
+        var h2 = Make("Head2", null, true);
+        h2.transform.position = new Vector3(0, 0, 10);
+        var r2 = Make("Rope2").AddComponent<RopeConnectorArmature>();
+        r2.head = h2.transform; r2.head_body = h2.AddComponent<Rigidbody>(); r2.rotation_by_pos_delta = true;
+        r2.gameObject.SetActive(true);
+        Host.Frame();
+        Near(new Vector3(0, 0, 10), h2.transform.position);
     }
 }

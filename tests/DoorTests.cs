@@ -60,7 +60,7 @@ public class DoorTests : World
         Step(a, "OPEN");
         Host.Frame();
         Assert.Equal(DOOR_STATE.OPEN, d.state);
-        Assert.Single(ev, "do");
+        Assert.Equal(new[] { "so", "do" }, ev);
         Assert.False(a.GetBool("open_door"));
 
         d.SendMessage("OnTriggerExit", c);

@@ -93,6 +93,7 @@ public class MenuTests : World
         Assert.False(Panel.activeSelf);
         Host.Frame();
         Assert.Equal(new[] { 0, 3, 4, 5, 6 }, Host.LoadedScenes);
+        Assert.Equal(4, Host.Log.Count(l => l == "Scene Loaded!"));
         Assert.Equal(CurrentModule.GameModule, SceneLoadUnload.currentModule);
         Assert.False(Cam.gameObject.activeSelf);
         Assert.False(G("LoadingScreen").activeSelf || G("PaintedMenubackground").activeSelf);
@@ -169,6 +170,8 @@ public class MenuTests : World
         Press("QuitMenu/Yes");
         Host.Frame();
         Assert.Equal(new[] { 1 }, Host.LoadedScenes);
+        // The destroyed loader gets no call for the credits scene.
+        Assert.Equal(4, Host.Log.Count(l => l == "Scene Loaded!"));
         Assert.Equal(0f, Time.timeScale);
         Frames(4, 1f);
         Assert.False(Host.QuitRequested);
