@@ -52,8 +52,8 @@ public class MapEditor : MonoBehaviour
 
     void show_popup()
     {
-        // The tilemap is hidden while the save-as panel shows. popup records the panel so Escape
-        // can close it.
+        // The tilemap is hidden while the save-as panel shows; closing the panel shows it again.
+        // popup records the panel so Escape can close it.
         tilemap.gameObject.SetActive(false);
         panel_save_as.SetActive(true);
         popup = panel_save_as;
@@ -66,6 +66,7 @@ public class MapEditor : MonoBehaviour
         {
             popup.SetActive(false);
             popup = null;
+            tilemap.gameObject.SetActive(true);
         }
     }
 
@@ -96,6 +97,7 @@ public class MapEditor : MonoBehaviour
     {
         Debug.Log("panel OK!");
         this.panel_save_as.SetActive(false);
+        tilemap.gameObject.SetActive(true);
         save_to_disk();
     }
 

@@ -90,13 +90,17 @@ public class TilemapTests : World
     [Fact]
     public void TilemapLoader_Start_loads_its_text_asset()
     {
-        var m = Map(Tiles());
+        var ts = Tiles(); var m = Map(ts); var m2 = Map(ts);
         var l = Make("loader").AddComponent<TilemapLoader>();
         l.tilemap = m; l.lvl_txt_asset = new TextAsset("3,5;\n");
         l.gameObject.SetActive(true);
+        // Without a text asset the loader leaves its map as the Tilemap's Start made it.
+        var l2 = Make("loader2").AddComponent<TilemapLoader>();
+        l2.tilemap = m2; l2.gameObject.SetActive(true);
         Host.Frame();
         Assert.Equal("3,5;\n", m.get_map_string());
         Assert.Equal(2, m.transform.childCount);
+        Assert.Equal((8, 8), (m2.width, m2.height));
     }
 
     [Fact]
@@ -129,12 +133,12 @@ public class TilemapTests : World
             Assert.False(m.gameObject.activeSelf);
             Assert.True(panel.activeSelf);
             Key(KeyCode.Escape);
-            Assert.False(panel.activeSelf);
+            Assert.True(!panel.activeSelf && m.gameObject.activeSelf);
 
             m.paint_tile(new GridPosition(0, 0), ts.get_tile_template(TILE_DEFS.AREA));
             Key(KeyCode.F1);
             ok.onClick.Invoke();
-            Assert.False(panel.activeSelf);
+            Assert.True(!panel.activeSelf && m.gameObject.activeSelf);
             Assert.StartsWith("3,5,5,8;", File.ReadAllText(lv + "debug_tilemap.txt"));
 
             ed.map_to_edit = new TextAsset("9;\n") { name = "lvl_a" };
@@ -171,6 +175,7 @@ public class TilemapTests : World
         Assert.Same(m, typeof(tilemap_edit_cursor).GetField("tilemap", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cur));
         Assert.True(root.transform.position == mod.transform.position);
         Assert.True(g.transform.localScale == new Vector3(6, 2, 1));
+        Assert.True(g.transform.position == new Vector3(43, -1, 21));
     }
 
     [Fact]

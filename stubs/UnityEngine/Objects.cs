@@ -186,6 +186,7 @@ namespace UnityEngine
             // Field initializers hold when there is a parameterless constructor, as in the engine.
             var ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
             var c = (Component)(ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(type));
+            if (c is Behaviour behaviour) behaviour.enabledRaw = true; // a new component is enabled
             // The serializer gives every serialized UnityEvent field an empty event.
             foreach (var f in Fields(type))
                 if (typeof(UnityEventBase).IsAssignableFrom(f.FieldType) && Serialized(f) && f.GetValue(c) == null)
