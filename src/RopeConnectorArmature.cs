@@ -67,8 +67,8 @@ public class RopeConnectorArmature : MonoBehaviour {
         {
             Vector3 head_pos = head.transform.position;
             // Velocity comes from the head's position change; no movement means the rope does not
-            // update.
-            Vector3 velocity = (head_prev_pos - head_pos) / Time.deltaTime;
+            // update. The segments look back along the trail, against the motion.
+            Vector3 velocity = (head_pos - head_prev_pos) / Time.deltaTime;
             head_body.velocity = velocity;
             // Scaling magnifies tiny moves so LookRotation is not given a vector that rounds to
             // zero.
@@ -76,7 +76,7 @@ public class RopeConnectorArmature : MonoBehaviour {
             {
                 return;
             }
-            last_quat = Quaternion.LookRotation(velocity * 99999f, Vector3.fwd);
+            last_quat = Quaternion.LookRotation(-velocity * 99999f, Vector3.fwd);
         }
         else
         {

@@ -181,8 +181,22 @@ public class CraftTests : World
         h2.transform.position = new Vector3(0, 0, 10);
         var r2 = Make("Rope2").AddComponent<RopeConnectorArmature>();
         r2.head = h2.transform; r2.head_body = h2.AddComponent<Rigidbody>(); r2.rotation_by_pos_delta = true;
+        var segs2 = Enumerable.Range(1, 3).Select(i =>
+        {
+            var s = Make("Seg2" + i, r2.transform, true);
+            s.transform.position = new Vector3(0, 0, 10 - i);
+            return s.AddComponent<Rigidbody>();
+        }).ToArray();
         r2.gameObject.SetActive(true);
         Host.Frame();
         Near(new Vector3(0, 0, 10), h2.transform.position);
+
+        // Moved forward, the head is given its own forward velocity and the segments trail it.
+        h2.transform.position += new Vector3(0, 0, 0.1f);
+        Frames(20);
+        Near(new Vector3(0, 0, 5), r2.head_body.velocity);
+        z = h2.transform.position.z;
+        Assert.True(z > 11f);
+        foreach (var s in segs2) { Assert.True(s.position.z < z); z = s.position.z; }
     }
 }
