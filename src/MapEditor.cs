@@ -41,7 +41,10 @@ public class MapEditor : MonoBehaviour
 
     void save_to_disk()
     {
-        if (this.map_to_edit != null)
+        if (!string.IsNullOrEmpty(this.fname))
+        {
+            tilemap.save_to_disk("Assets/levels_txt/" + this.fname + ".txt");
+        } else if (this.map_to_edit != null)
         {
             this.save_tilemap(this.tilemap, this.map_to_edit);
         } else
@@ -91,6 +94,7 @@ public class MapEditor : MonoBehaviour
     public void UI_panel_save_as_change_fname (string fname)
     {
         Debug.Log("panel returned: '" + fname + "'");
+        this.fname = fname;
     }
 
     public void UI_panel_save_as_callback (string fname)

@@ -144,6 +144,16 @@ public class TilemapTests : World
             ed.map_to_edit = new TextAsset("9;\n") { name = "lvl_a" };
             ok.onClick.Invoke();
             Assert.Equal(m.get_map_string(), File.ReadAllText(lv + "lvl_a.txt"));
+
+            // A typed name saves to its own file and leaves the edited level's file as it was.
+            var a = File.ReadAllText(lv + "lvl_a.txt");
+            m.paint_tile(new GridPosition(1, 0), ts.get_tile_template(TILE_DEFS.AREA));
+            ed.UI_panel_save_as_change_fname("lvl_b");
+            Key(KeyCode.F1);
+            ok.onClick.Invoke();
+            Assert.True(!panel.activeSelf && m.gameObject.activeSelf);
+            Assert.Equal(m.get_map_string(), File.ReadAllText(lv + "lvl_b.txt"));
+            Assert.Equal(a, File.ReadAllText(lv + "lvl_a.txt"));
         }
         finally
         {
