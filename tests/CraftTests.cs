@@ -164,12 +164,14 @@ public class CraftTests : World
         var rope = Make("Rope");
         var r = rope.AddComponent<RopeConnectorArmature>();
         r.head = head.transform; r.head_body = hb;
-        var segs = Enumerable.Range(1, 3).Select(i =>
+        // Three segment bodies laid 1 apart behind z0, children of the rope.
+        Rigidbody[] Segments(Transform parent, float z0) => Enumerable.Range(1, 3).Select(i =>
         {
-            var s = Make("Seg" + i, rope.transform, true);
-            s.transform.position = new Vector3(0, 0, -i);
+            var s = Make(parent.name + "Seg" + i, parent, true);
+            s.transform.position = new Vector3(0, 0, z0 - i);
             return s.AddComponent<Rigidbody>();
         }).ToArray();
+        var segs = Segments(rope.transform, 0);
         rope.SetActive(true);
         hb.velocity = new Vector3(0, 0, 5);
         Frames(100);
@@ -181,12 +183,7 @@ public class CraftTests : World
         h2.transform.position = new Vector3(0, 0, 10);
         var r2 = Make("Rope2").AddComponent<RopeConnectorArmature>();
         r2.head = h2.transform; r2.head_body = h2.AddComponent<Rigidbody>(); r2.rotation_by_pos_delta = true;
-        var segs2 = Enumerable.Range(1, 3).Select(i =>
-        {
-            var s = Make("Seg2" + i, r2.transform, true);
-            s.transform.position = new Vector3(0, 0, 10 - i);
-            return s.AddComponent<Rigidbody>();
-        }).ToArray();
+        var segs2 = Segments(r2.transform, 10);
         r2.gameObject.SetActive(true);
         Host.Frame();
         Near(new Vector3(0, 0, 10), h2.transform.position);
