@@ -25,4 +25,9 @@ public class DeactivateOnInputSwitch : MonoBehaviour
         PlayerInputSignalBox.StartListening("rightButtonPressed",TurnOffHint);
     }
 
+    void OnDestroy()
+    {
+        PlayerInputSignalBox.StopListening("rightButtonPressed",TurnOffHint);
+    }
+
 }

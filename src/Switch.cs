@@ -273,8 +273,8 @@ public class Switch : MonoBehaviour
     }
     /// <summary>
     /// Three modes. force_fast snaps 90 degrees at once and updates state. Plain starts the
-    /// animated turn with the tile disconnected and returns. done finishes the animation and
-    /// reconnects.
+    /// animated turn with the tile disconnected and returns; while a turn runs it does nothing.
+    /// done finishes the animation and reconnects.
     /// </summary>
     public void turn_clockwise(bool done=false,bool force_fast=false)
     {
@@ -284,6 +284,10 @@ public class Switch : MonoBehaviour
         }
         else if (!done)
         {
+            if (is_turning_clockwise || is_turning_anticlock)
+            {
+                return; // a turn in progress finishes first
+            }
             play_sfx();
             time_turning = 0;
             prev_rot = this.transform.rotation;
@@ -318,6 +322,10 @@ public class Switch : MonoBehaviour
         }
         else if (!done)
         {
+            if (is_turning_clockwise || is_turning_anticlock)
+            {
+                return; // a turn in progress finishes first
+            }
             play_sfx();
             time_turning = 0;
             prev_rot = this.transform.rotation;
@@ -456,5 +464,11 @@ public class Switch : MonoBehaviour
     {
         PlayerInputSignalBox.StartListening("rightButtonPressed", RotateClockwise);
         PlayerInputSignalBox.StartListening("leftButtonPressed", RotateAntiClockwise);
+    }
+
+    private void OnDestroy()
+    {
+        PlayerInputSignalBox.StopListening("rightButtonPressed", RotateClockwise);
+        PlayerInputSignalBox.StopListening("leftButtonPressed", RotateAntiClockwise);
     }
 }

@@ -64,6 +64,7 @@ public class Conductor : MonoBehaviour {
 	public bool block_energy = false;
 
     private bool last_frame_off;
+    private bool forwarded; // passed a delivery on this frame
 
 
     void Awake()
@@ -288,8 +289,13 @@ public class Conductor : MonoBehaviour {
         this.energy = amount;
         this.check_energy();
 
-        // Forwards to every neighbour except the sender; loops in the grid can still deliver to a
-        // node more than once per frame.
+        // Forwards to every neighbour except the sender, once a frame, so a loop in the grid ends
+        // at a node that has already passed the energy on.
+        if (this.forwarded)
+        {
+            return;
+        }
+        this.forwarded = true;
         this.provide_to_all(this.energy, provider);
     }
     // Anbieter, kenn ich wen der von dir was batuchen will?
@@ -427,6 +433,7 @@ public class Conductor : MonoBehaviour {
         // Clearing the visit lists lets every consumer try again each frame.
         this.tried_consume.Clear();
         this.tried_consume_again.Clear();
+        this.forwarded = false;
 
         if(this.energy<=0)
         {

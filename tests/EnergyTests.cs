@@ -49,6 +49,10 @@ public class EnergyTests : World
         var net = Make("net");
         var p = N(net, R.PROVIDER); var c = N(net); var k = N(net, R.CONSUMER);
         c.WEST = p; c.EAST = k;
+        // A ring of four wires on the provider's north side.
+        var ring = new[] { N(net), N(net), N(net), N(net) };
+        p.NORTH = ring[0]; ring[0].EAST = ring[1]; ring[1].NORTH = ring[2]; ring[2].WEST = ring[3]; ring[3].SOUTH = ring[0];
+        var lit = Watch(ring[2]);
         c.gameObject.AddComponent<Indicators>();
         c.gameObject.AddComponent<EnergyNetworkManager>();
         Material on = new Material((Shader)null) { name = "on" }, off = new Material((Shader)null) { name = "off" };
@@ -58,7 +62,7 @@ public class EnergyTests : World
         var n = Watch(k);
         net.SetActive(true);
         Frames(2);
-        Assert.True(n[0] > 0); Assert.Same(on, r.sharedMaterial);
+        Assert.True(n[0] > 0); Assert.Same(on, r.sharedMaterial); Assert.True(lit[0] > 0);
 
         n[1] = 0; p.disconnect(c); c.disconnect(p);
         Frames(3);
@@ -130,6 +134,16 @@ public class EnergyTests : World
         Assert.True(sw.transform.rotation == Quaternion.AngleAxis(90, Vector3.up));
         Assert.Same(k, s.EAST); Assert.Null(s.NORTH); Assert.True(n[0] > 0);
         Assert.False(sw.transform.Find("hint").gameObject.activeSelf); Assert.False(tip.activeSelf);
+
+        // A press during a turn is ignored, so the tile lands on the grid.
+        Host.PressKey(KeyCode.E); Host.Frame(); Host.PressKey(KeyCode.E); Frames(8);
+        Assert.Equal(SWITCH_ROTATION.AROUND, sw.switch_rotation);
+        Assert.True(sw.transform.rotation == Quaternion.AngleAxis(180, Vector3.up));
+        // A destroyed tile hears no more presses.
+        int errs = Host.Log.Count(l => l.StartsWith("Exception"));
+        Object.Destroy(sw.gameObject); Host.Frame();
+        Host.PressKey(KeyCode.E); Frames(8);
+        Assert.Equal(errs, Host.Log.Count(l => l.StartsWith("Exception")));
     }
 
     [Fact]
@@ -162,5 +176,13 @@ public class EnergyTests : World
         Distribution.provide(null, new List<IReciever> { a, i }, new Charge(4));
         Assert.Equal(5f, a.get_limit().units); Assert.Equal(6f, b.get_limit().units);
         Assert.Equal(11f, Distribution.get_reciever_limit(new List<IReciever> { a, i, new ddorr() }).units);
+
+        // New receivers and providers take charge unwired; a battery pays what it sends from its store.
+        var acc = new accum(); acc.recieve(new Charge(3));
+        Host.Set(acc, "output", a); Host.Set(acc, "rate", new Rate { units_per_tick = 2 });
+        acc.provide(); acc.provide();
+        Assert.Equal(-1f, acc.get_limit().units); Assert.Equal(3f, a.get_limit().units);
+        var door = new ddorr(); door.recieve(new Charge(1)); door.try_open();
+        new ccore().provide(); new indic().recieve(new Charge(1));
     }
 }

@@ -153,7 +153,7 @@ namespace EnergyNetwork
 
         public accum()
         {
-
+            this.cap = new capac();
         }
 
         public void recieve(Charge amount)
@@ -171,10 +171,11 @@ namespace EnergyNetwork
 
         public void provide()
         {
-            // Sends one rate's worth only when the store holds at least that much.
+            // Sends one rate's worth out of the store only when the store holds at least that much.
             if (this.cap.can_provide(this.rate))
             {
                 Distribution.provide(this, this.output, this.rate.toCharge());
+                this.cap.drain(this.rate.toCharge());
             }
         }
     }
@@ -229,7 +230,7 @@ namespace EnergyNetwork
 
         public ddorr()
         {
-
+            this.buf = new storre();
         }
 
         public void recieve(Charge amount)
@@ -289,7 +290,7 @@ namespace EnergyNetwork
 
         public indic()
         {
-
+            this.outputs = new List<IReciever>();
         }
 
         public void provide()
@@ -318,7 +319,7 @@ namespace EnergyNetwork
 
         public ccore()
         {
-
+            this.outputs = new List<IReciever>();
         }
 
         public void provide()
