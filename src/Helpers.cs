@@ -6,8 +6,8 @@ public class Helpers
     {
         int num_children = transform.childCount;
         bool use_immediate = immediate_if_editor;
-        // The parameter has no effect; children are always removed with the deferred Destroy.
-        use_immediate = false;
+        // The deferred Destroy is refused in the editor outside play mode, so there they go at once.
+        use_immediate = use_immediate && !Application.isPlaying;
 
         // Counting down keeps the remaining indices valid while children are removed.
         for (int i = num_children - 1; i >= 0; --i)

@@ -108,9 +108,10 @@ public class MapEditor : MonoBehaviour
     GridPosition gridpos_from_worldpos (Tilemap tmap, Vector3 wpos)
     {
         GridPosition gpos;
-        // World z maps to grid y. Example: tile_scale 2, map_scale 2, world x 5 gives (5-1)/2 = 2.
-        gpos.x = Mathf.RoundToInt((wpos.x - (tmap.tileset.tile_scale / 2)) / tmap.map_scale);
-        gpos.y = Mathf.RoundToInt((wpos.z - (tmap.tileset.tile_scale / 2)) / tmap.map_scale);
+        // World z maps to grid y. Example: tile_scale 2, map_scale 2, map_shift 0, world x 5 gives
+        // (5-0-1)/2 = 2; worldpos_from_gridpos is the inverse.
+        gpos.x = Mathf.RoundToInt((wpos.x - tmap.map_shift - (tmap.tileset.tile_scale / 2)) / tmap.map_scale);
+        gpos.y = Mathf.RoundToInt((wpos.z - tmap.map_shift - (tmap.tileset.tile_scale / 2)) / tmap.map_scale);
         return gpos;
     }
 
@@ -121,10 +122,10 @@ public class MapEditor : MonoBehaviour
 
         Vector3 pos = Vector3.zero;
 
-        // Uses tile_scale and map_shift. Example: tile_scale 2, map_shift 0, grid x 2 gives
-        // 2*2+0-1 = 3. World y stays 0.
-        pos.x = (gpos.x * ts) + ms - (ts*0.5f);
-        pos.z = (gpos.y * ts) + ms - (ts * 0.5f);
+        // The cell's centre. Example: tile_scale 2, map_scale 2, map_shift 0, grid x 2 gives
+        // 2*2+0+1 = 5. World y stays 0.
+        pos.x = (gpos.x * tmap.map_scale) + ms + (ts*0.5f);
+        pos.z = (gpos.y * tmap.map_scale) + ms + (ts * 0.5f);
  
         return pos;
     }

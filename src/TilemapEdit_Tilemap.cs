@@ -377,9 +377,9 @@ public class Tilemap : MonoBehaviour {
 			}
 
 			// A masked tile is stored and saved with its * but is not drawn.
+			ret.is_masked = is_masked;
 			if (is_masked) {
 				ret.obj.SetActive (false);
-				ret.is_masked = true;
 			}
 
 			set_tile (gpos, ret);

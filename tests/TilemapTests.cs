@@ -85,6 +85,9 @@ public class TilemapTests : World
         Assert.Equal(s, b.get_map_string());
         Assert.False(At(b, 1, 0).activeSelf);
         Assert.True(At(b, 0, 0).activeSelf);
+        // An unmasked template painted over a masked tile is no longer masked.
+        a.paint_tile(new GridPosition(1, 0), ts.get_tile_template(TILE_DEFS.AREA));
+        Assert.Equal("3,3;\n0,5;\n", a.get_map_string());
     }
 
     [Fact]
@@ -154,6 +157,12 @@ public class TilemapTests : World
             Assert.True(!panel.activeSelf && m.gameObject.activeSelf);
             Assert.Equal(m.get_map_string(), File.ReadAllText(lv + "lvl_b.txt"));
             Assert.Equal(a, File.ReadAllText(lv + "lvl_a.txt"));
+
+            // A cell's world position maps back to the cell.
+            m.map_scale = 2; m.map_shift = 4; ts.tile_scale = 2;
+            object Call(string f, object arg) => typeof(MapEditor).GetMethod(f, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ed, new[] { m, arg });
+            var g = (GridPosition)Call("gridpos_from_worldpos", Call("worldpos_from_gridpos", new GridPosition(2, 3)));
+            Assert.Equal((2, 3), (g.x, g.y));
         }
         finally
         {
