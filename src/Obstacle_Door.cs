@@ -145,10 +145,11 @@ public class Obstacle_Door : MonoBehaviour
 
     void Start()
     {
-        // The copies are parented to the door so they play from its position.
-        _sfx_open = Instantiate(sfx_open,transform);
-        _sfx_close = Instantiate(sfx_close, transform);
-        _sfx_closed = Instantiate(sfx_closed, transform);
+        // The copies are parented to the door so they play from its position; an unset sound
+        // stays silent.
+        if (sfx_open != null) _sfx_open = Instantiate(sfx_open,transform);
+        if (sfx_close != null) _sfx_close = Instantiate(sfx_close, transform);
+        if (sfx_closed != null) _sfx_closed = Instantiate(sfx_closed, transform);
 
         // Until Start has run, play_sfx stays silent.
         audio_on = true;

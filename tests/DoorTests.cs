@@ -153,6 +153,13 @@ public class DoorTests : World
         Assert.InRange(s("l").pitch, 0.8f, 1.2f);
         Assert.NotEqual(1f, s("l").pitch);
         NoEx();
+
+        // A door without a close sound still plays its open sound.
+        var o2 = Make("gate2", null, true).AddComponent<Obstacle_Door>();
+        o2.sfx_open = Snd("o");
+        Host.Frame();
+        o2.open();
+        Assert.True(o2.transform.Find("o(Clone)").GetComponent<AudioSource>().isPlaying);
     }
 
     [Fact]
