@@ -35,7 +35,8 @@ public class QuitMenu : BaseMenu
     public void OnPressYes()
 	{
         // A single-mode load replaces every open scene, including the loader itself unless it is
-        // kept alive elsewhere.
+        // kept alive elsewhere. A pause left the time scale at 0; the credits run at normal speed.
+        Time.timeScale = 1;
         sceneLoader.ChooseSceneToLoad(Scenes.Credits, SceneLoadUnload.currentModule);
     }
 }

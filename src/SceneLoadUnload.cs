@@ -265,8 +265,7 @@ public class SceneLoadUnload : MonoBehaviour
     #region Main Methods
     void Awake()
     {
-        // The duplicate still reaches the code below during this Awake, because Destroy takes
-        // effect at the end of the frame.
+        // The duplicate stops here; Destroy takes effect at the end of the frame.
         if (SceneLoader == null)
         {
             SceneLoader = this;
@@ -274,6 +273,7 @@ public class SceneLoadUnload : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            return;
         }
 
         PlayerInputSignalBox.StartListening("onPressPause", OnPressPause);

@@ -120,6 +120,10 @@ public class MenuTests : World
         Escape();
         Assert.False(G("PauseMenu").activeSelf);
         Assert.Equal(1f, Time.timeScale);
+        // A second loader that awakes destroys itself and leaves the game as it was.
+        Make("dup", null, true).AddComponent<SceneLoadUnload>();
+        Escape();
+        Assert.True(G("PauseMenu").activeSelf);
     }
 
     [Fact]
@@ -172,7 +176,7 @@ public class MenuTests : World
         Assert.Equal(new[] { 1 }, Host.LoadedScenes);
         // The destroyed loader gets no call for the credits scene.
         Assert.Equal(4, Host.Log.Count(l => l == "Scene Loaded!"));
-        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(1f, Time.timeScale);
         Frames(4, 1f);
         Assert.False(Host.QuitRequested);
         Host.Frame();
