@@ -12,9 +12,10 @@ public class CameraFollow : MonoBehaviour
     public bool follow_rigidbody_rotation = false;
     public bool extrapolate_velocity = false;
 
-    int num_screenshots = 0;
+    static int num_screenshots = 0;
     /// <summary>
-    /// Static, so every instance shares one timestamp, taken when the type is first used.
+    /// Static, as is the counter, so every instance shares one timestamp, taken when the type is
+    /// first used, and names stay distinct.
     /// </summary>
     static DateTime build_started_at = DateTime.Now;
 
@@ -62,10 +63,10 @@ public class CameraFollow : MonoBehaviour
 
     private void make_screenshot()
     {
-        // The second argument doubles the resolution. The counter is per instance and padded to
-        // two digits, e.g. 7 gives "07".
-        Application.CaptureScreenshot("inertia_zero_" + build_started_at.ToString("yyyy-dd-MM_hh:mm") + "_" + this.num_screenshots.ToString("00") + ".png", 2);
-        this.num_screenshots += 1;
+        // The second argument doubles the resolution. The counter is padded to two digits, e.g. 7
+        // gives "07".
+        Application.CaptureScreenshot("inertia_zero_" + build_started_at.ToString("yyyy-dd-MM_hh-mm") + "_" + num_screenshots.ToString("00") + ".png", 2);
+        num_screenshots += 1;
     }
 
     private void process_follow_position()
@@ -116,7 +117,8 @@ public class CameraFollow : MonoBehaviour
 
     private void process_follow_rotation()
     {
-        if (this.follow_rigidbody_rotation && follow.GetComponent<Rigidbody>())
+        // A body at rest gives no direction to look along, so the rig holds its heading.
+        if (this.follow_rigidbody_rotation && follow.GetComponent<Rigidbody>() && follow.GetComponent<Rigidbody>().velocity != Vector3.zero)
         {
             Quaternion towards = Quaternion.LookRotation(follow.GetComponent<Rigidbody>().velocity, Vector3.up);
             Quaternion current_rot = this.transform.rotation;

@@ -47,7 +47,7 @@ public class ProtoCameraFollow : MonoBehaviour
     static System.DateTime build_started_at = System.DateTime.Now;
 
     private Vector3 mstick;
-    private int num_screenshots = 0;
+    private static int num_screenshots = 0;
     private float last_rot = 0.0f;
     void Update()
     {

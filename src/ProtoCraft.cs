@@ -63,7 +63,9 @@ public class ProtoCraft : MonoBehaviour
         apply_input_as_force();
 
         Vector3 velocity = GetComponent<Rigidbody>().velocity;
-        smooth_rotate_craft_to_direction(velocity, velocity);
+        // At rest there is no direction to turn to, so the heading stays.
+        if (velocity != Vector3.zero)
+            smooth_rotate_craft_to_direction(velocity, velocity);
         
     }
 

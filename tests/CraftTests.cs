@@ -70,6 +70,11 @@ public class CraftTests : World
         Near(new Vector3(1.15f, 0, 0), rig.transform.position);
         Assert.Equal(-0.08f, cam.transform.localPosition.z, 4);
         Assert.True(rig.transform.forward.x > 0.2f);
+        // A target at rest leaves the heading as it is.
+        var turned = rig.transform.rotation;
+        t.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        Host.Frame();
+        Assert.True(rig.transform.rotation == turned);
         var shots = Shots(() => { Host.PressKey(KeyCode.F12); Host.Frame(); Host.PressKey(KeyCode.F12); Host.Frame(); });
         Assert.Collection(shots, s => Assert.EndsWith("_00.png", s), s => Assert.EndsWith("_01.png", s));
     }
