@@ -35,7 +35,7 @@ public class EggSpawner : MonoBehaviour
             time -= threshold;
             threshold = Random.Range(min_threshold, max_threshold);
 
-            Rigidbody r = (Rigidbody)Instantiate(instance, transform);
+            Rigidbody r = Instantiate(instance, transform);
             r.transform.localScale = r.transform.localScale * Random.Range(min_scale, max_scale);
             // A small push along the spawner's forward.
             r.AddForce(transform.rotation * Vector3.forward);

@@ -27,7 +27,7 @@ public class MapGrid : MonoBehaviour {
 
 		// The plane is scaled to twice the tile count, so its centre sits at w plus twice the
 		// offset, relative to its parent. A map 8 wide with offset_x -2 gives x = 4.
-		transform.localPosition = new Vector3 ((float)(w + offset_x * 2), -1, (float)(h + offset_y * 2));
+		transform.localPosition = new Vector3 (w + offset_x * 2, -1, h + offset_y * 2);
 		transform.localScale = new Vector3 (w * 2, h * 2, 1);
 	}
 	public void add_to_size (int top, int btm, int lt, int rt) {

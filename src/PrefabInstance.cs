@@ -23,7 +23,7 @@ public class PrefabInstance : MonoBehaviour
         // Disabling and clearing prefab mark it baked, so it is never instantiated twice.
         if (!pi.prefab || !pi.enabled) return;
         pi.enabled = false;
-        GameObject o = (GameObject)Instantiate(pi.prefab);
+        GameObject o = Instantiate(pi.prefab);
         if (o == null) return;
         // Setting parent keeps the world pose, so the prefab's rotation and scale are reapplied as
         // local values at the parent's origin.

@@ -64,7 +64,7 @@ public class ProtoPlayerInput : MonoBehaviour {
         stick.x = stick.x - Screen.width / 2;
         stick.y = stick.y - Screen.height / 2;
 
-        stick = stick /  (float)Mathf.Min(Screen.width, Screen.height);
+        stick = stick /  Mathf.Min(Screen.width, Screen.height);
 
         return stick;
     }

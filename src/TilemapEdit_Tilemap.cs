@@ -356,7 +356,7 @@ public class Tilemap : MonoBehaviour {
 
 		if (ret.tpl != tpl) {
 			ret.tpl = tpl;
-			ret.obj = GameObject.Instantiate (tpl.gameObject) as GameObject;
+			ret.obj = GameObject.Instantiate (tpl.gameObject);
 			ret.obj.transform.parent = transform;
 			// The template's world rotation becomes the local rotation, so the tile keeps the
 			// prefab's orientation relative to the map.

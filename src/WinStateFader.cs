@@ -40,7 +40,7 @@ public class WinStateFader : MonoBehaviour
             // Past full opacity the main menu loads once; clearing the flag stops a repeat.
             if(new_a > 1.0f)
             {
-                SceneLoadUnload ls = GameObject.Find("SceneLoadUnload").GetComponent<SceneLoadUnload>() as SceneLoadUnload;
+                SceneLoadUnload ls = GameObject.Find("SceneLoadUnload").GetComponent<SceneLoadUnload>();
 
                 ls.ChooseSceneToLoad(Scenes.MainMenu, CurrentModule.GameModule);
                 ls.MenuSwitcher(Menus.Main);

@@ -31,11 +31,11 @@ public class Accumulator : MonoBehaviour
         {
             // Clones the assigned sound as a child, so play and stop act on this battery's own
             // instance.
-            sfx_charge = Instantiate(sfx_charge, this.transform) as AudioSource;
+            sfx_charge = Instantiate(sfx_charge, this.transform);
         }
         if(sfx_discharge != null)
         {
-            sfx_discharge = Instantiate(sfx_discharge, this.transform) as AudioSource;
+            sfx_discharge = Instantiate(sfx_discharge, this.transform);
         }
     }
 
@@ -67,7 +67,7 @@ public class Accumulator : MonoBehaviour
         
         // Fraction full, e.g. store 150 of capacity 300 gives 0.5; capacity 0 would divide by
         // zero.
-        float percent = (float)this.store / (float)this.capacity;
+        float percent = (float)this.store / this.capacity;
 
         if (this.fill != null)
         {
