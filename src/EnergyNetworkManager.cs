@@ -163,14 +163,12 @@ class EnergyNetworkManager : MonoBehaviour
     {
 
        if (this.dbglog) Debug.Log("---------------------------------- EnergyNetworkManager LateUpdate ----------------------------------");
-       int num = 0;
 
        // provide power from all providers
        foreach (Conductor provider in this.providers)
        {
             // Providers push their full produce_amount to every neighbour each frame.
             provider.provide_to_all(provider.produce_amount);
-            num++;
        }
        
            
@@ -182,7 +180,6 @@ class EnergyNetworkManager : MonoBehaviour
            {
                 acc.provide_to_all(acc.produce_amount);
            }            
-           num++;
        }
 
     }

@@ -5,9 +5,8 @@ public class Helpers
     public static void DestroyChildren(Transform transform, bool immediate_if_editor = true)
     {
         int num_children = transform.childCount;
-        bool use_immediate = immediate_if_editor;
         // The deferred Destroy is refused in the editor outside play mode, so there they go at once.
-        use_immediate = use_immediate && !Application.isPlaying;
+        bool use_immediate = immediate_if_editor && !Application.isPlaying;
 
         // Counting down keeps the remaining indices valid while children are removed.
         for (int i = num_children - 1; i >= 0; --i)

@@ -11,8 +11,6 @@ public class LoadingPanelEventScript : MonoBehaviour
 
     private void Start()
     {
-        AnimationEvent evt = new AnimationEvent();
-        evt.functionName = "LoadingAnimCycleCompleted";
     }
 
     /// <summary>

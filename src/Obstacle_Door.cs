@@ -129,12 +129,6 @@ public class Obstacle_Door : MonoBehaviour
 
         if (_sfx_closed != null)
         {
-            Vector3 p = transform.position;
-            if (obj != null)
-                p = obj.transform.position;
-
-            float fraction = Mathf.Abs((p.y - min) / (max - min));
-
             // Pitch drifts by up to 0.01 per frame and stays within 0.8 to 1.2.
             float pitch = _sfx_closed.pitch;
             pitch += Random.Range(-0.01f, 0.01f);

@@ -192,7 +192,6 @@ public class ProtoCameraFollow : MonoBehaviour
         if (second_action) //if any correction is applicated
         {
             Quaternion target_rotation = transform.rotation;
-            float slerp_coef = 1.0f;
             //header
             target_rotation = first_disaster ? lastHeader : header;
 

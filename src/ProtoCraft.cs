@@ -114,11 +114,6 @@ public class ProtoCraft : MonoBehaviour
 
     void smooth_rotate_craft_to_direction(Vector3 look_at, Vector3 velocity)
     {
-        float header_coef;
-        header_coef = Mathf.Pow(velocity.magnitude, 2);
-        header_coef = 1.0f;
-        float rot_mult = rotation_multiplier / header_coef;
-
         Quaternion target_quat = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(look_at, new Vector3(0, 1, 0)), rotation_multiplier * Time.deltaTime);
         
         float angle = Quaternion.Angle(transform.rotation, target_quat);

@@ -97,7 +97,6 @@ public class RopeConnectorArmature : MonoBehaviour {
 
             // A resting head gives zero spacing, so the rope gathers at the head.
             start_position = start_position + offset * fixed_velocity;
-            float meh = (float)(segments.Count - li)/(float)(segments.Count);
 
             //1.b: adjust lerp fwd depending on distance to starting point.
             Rigidbody segment = segments[li];
@@ -106,12 +105,6 @@ public class RopeConnectorArmature : MonoBehaviour {
             // min_lerp_fwd.
             calc_lerp_fwd = lerp_fwd * (fixed_velocity + distance_delta.magnitude);
             calc_lerp_fwd = Mathf.Clamp(calc_lerp_fwd, min_lerp_fwd, 9999);
-
-            float hlp = lerp_fwd;
-            if(!rotation_by_pos_delta)
-            {
-                hlp = calc_lerp_fwd;
-            }
 
             Vector3 finalpos = segment.position + distance_delta * lerp_fwd;
             finalpos = Vector3.Lerp(segment.position, finalpos, calc_lerp_fwd);

@@ -10,6 +10,6 @@ public class SfxPlayer : MonoBehaviour
             return;
 
         // The copy sits at this object's position; nothing here starts it playing.
-        AudioSource src = Instantiate(sfx.gameObject, transform).GetComponent<AudioSource>();
+        Instantiate(sfx.gameObject, transform);
     }
 }

@@ -301,7 +301,6 @@ public class Switch : MonoBehaviour
             is_turning_clockwise = false;
         }
 
-        Conductor conductor = this.GetComponentInParent<Conductor>();
         switch (this.switch_rotation)
         {
             // NONE, RIGHT, AROUND, LEFT, NONE is the clockwise cycle; turn_anticlockwise walks the

@@ -21,8 +21,6 @@ public class TileRotation3D : MonoBehaviour {
 	}
 
 	static public ROT_DIR rot_dir_by_vec_to (Vector3 vec) {
-		ROT_DIR ret = ROT_DIR.NONE;
-
 		// Scaling by 1000 and rounding to integers makes components below 0.0005 count as zero, so
 		// tiny float noise cannot pick an axis.
 		int x = Mathf.RoundToInt (vec.x * 1000.0f);

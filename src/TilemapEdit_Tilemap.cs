@@ -52,11 +52,6 @@ public class Tilemap : MonoBehaviour {
 	{
 		var newArray = new T[original.GetLength(0) + add_lt + add_rt, original.GetLength(1) + add_top + add_btm];
 
-		int minX = Mathf.Min(original.GetLength(0), newArray.GetLength(0));
-		int minY = Mathf.Min(original.GetLength(1), newArray.GetLength(1));
-
-		int src_zero_x =			0;
-		int src_zero_y =			0;
 		int dst_zero_x =			add_lt <= 0 ? 0 : add_lt;
 		int dst_zero_y =			add_btm <= 0 ? 0 : add_btm;
 
@@ -67,7 +62,6 @@ public class Tilemap : MonoBehaviour {
 		int oldarr_max_y =			original.GetLength(1) - (add_top >= 0 ? 0 : add_top);
 
 		int dst_index_zero =		dst_zero_y	* newArray.GetLength(0) + dst_zero_x;
-		int maxlen_x =				oldarr_max_x;
 
 		Debug.Log("ExtendArray2D(" + add_top + "," + add_btm + "," + add_lt + "," + add_rt + ") { " +
 		         "\ndst_zero_x: " + dst_zero_x +
@@ -218,7 +212,7 @@ public class Tilemap : MonoBehaviour {
 				TileTemplate tpl = tileset.get_tile_template ((TILE_DEFS)tval);
 
 				if (tpl != null) {
-					TileInstance ti = paint_tile (gpos, tpl, is_masked);
+					paint_tile (gpos, tpl, is_masked);
 				}
 				gpos.x ++;
 			} // foreach element of row

@@ -32,8 +32,7 @@ public class WinStateFader : MonoBehaviour
             // Alpha rises linearly, e.g. with a 10 s fade it is 0.5 after 5 s.
             float new_a = sec_fading / sec_to_fade;
 
-            Color old_col = img.color;
-            Color new_col = old_col;
+            Color new_col = img.color;
             new_col.a = new_a;
             img.color = new_col;
 

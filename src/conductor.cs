@@ -347,8 +347,6 @@ public class Conductor : MonoBehaviour {
 
         _msg += " > ";
 
-        bool _is_conductor = false;
-
         // Batteries supply only on the second pass and only if they hold enough; a battery feeds
         // another battery only when it holds more, so charge flows from fuller to emptier ones.
         if ( again && this.role == ENERGY_NETWORK_ROLE.ACCUMULATOR && this.accu && this.accu.store - amount >= 0)
@@ -373,7 +371,6 @@ public class Conductor : MonoBehaviour {
         }     
         if ( this.role == ENERGY_NETWORK_ROLE.PROVIDER)
         {
-            _is_conductor = true;
             _msg += " provider( "+ this.name + " : " + (this.produce_amount - this.consumed_amount) +" )";
 
             // A provider serves requests until its consumed_amount reaches produce_amount, e.g.
@@ -395,7 +392,6 @@ public class Conductor : MonoBehaviour {
         }
         else if (this.role == ENERGY_NETWORK_ROLE.CONDUCTOR)
         {
-            _is_conductor = true;
             _msg += " conductor ";
             // Conductors relay the request onward with themselves as the source so the request
             // does not return to them.

@@ -108,11 +108,6 @@ namespace UnityEngine
         public bool IsPlaying(string name) => playing == name;
     }
 
-    public class AnimationEvent
-    {
-        public string functionName;
-    }
-
     public class Shader : Object
     {
         static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
