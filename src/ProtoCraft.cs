@@ -73,7 +73,7 @@ public class ProtoCraft : MonoBehaviour
     {
 
         float negative_vertical = 0.0f;
-        if(input_vec.y < 0.0f) //NEW. Decision before testing: negative movement should slow down the ship.
+        if(input_vec.y < 0.0f) //negative movement should slow down the ship.
         {
             negative_vertical = -input_vec.y;
             // Reverse input gets a quarter of the thrust and also brakes below.

@@ -98,7 +98,7 @@ public class RopeConnectorArmature : MonoBehaviour {
             // A resting head gives zero spacing, so the rope gathers at the head.
             start_position = start_position + offset * fixed_velocity;
 
-            //1.b: adjust lerp fwd depending on distance to starting point.
+            //adjust lerp fwd depending on distance to starting point.
             Rigidbody segment = segments[li];
             Vector3 distance_delta = start_position - segment.position;
             // The further a segment lags its target, the faster it is pulled, never below
