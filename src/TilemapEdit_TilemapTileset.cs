@@ -14,7 +14,7 @@ public class TilesetDefinition {
 	/// The table is indexed by the TILE_DEFS value. Unlisted slots stay null and mean no
 	/// definition.
 	/// </summary>
-	private TILE_POINT_DEF[][] pts = new TILE_POINT_DEF[128][];
+	private TILE_POINT_DEF[][] pts = new TILE_POINT_DEF[(int)TILE_DEFS.NUM_TILEDEFS][];
 
 	public TilesetDefinition () {
 		// Each entry lists eight points: four corners, then four edges. Area tiles only use the
