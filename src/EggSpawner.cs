@@ -23,19 +23,19 @@ public class EggSpawner : MonoBehaviour
         // Spawned eggs are children, so destroyed eggs free a slot below max_spawned.
         if(time > threshold && max_spawned > num_children)
         {
-            Rigidbody instance = spawn_obj;
+            Rigidbody prefab = spawn_obj;
 
             // When alt_obj is set, it is picked about half the time.
             if(alt_obj && Random.Range(0.0f,1.0f) > 0.5f)
             {
-                instance = alt_obj;
+                prefab = alt_obj;
             }
 
             // Subtracting keeps leftover time; the next interval is random between min and max.
             time -= threshold;
             threshold = Random.Range(min_threshold, max_threshold);
 
-            Rigidbody r = Instantiate(instance, transform);
+            Rigidbody r = Instantiate(prefab, transform);
             r.transform.localScale = r.transform.localScale * Random.Range(min_scale, max_scale);
             // A small push along the spawner's forward.
             r.AddForce(transform.rotation * Vector3.forward);

@@ -83,25 +83,25 @@ class EnergyNetworkManager : MonoBehaviour
                     }
                     this.others.Add(conductor);
                     conductor.is_managed = true;
-                    Switch neighbour = conductor.GetComponentInChildren<Switch>();
+                    Switch conductor_switch = conductor.GetComponentInChildren<Switch>();
 
                     // Skipping the node we came from only avoids the immediate step back; longer
                     // cycles end at the Contains check.
-                    if ( from != neighbour.NORTH)
+                    if ( from != conductor_switch.NORTH)
                     {
-                        this.traverse(conductor, neighbour.NORTH);
+                        this.traverse(conductor, conductor_switch.NORTH);
                     }
-                    if ( from != neighbour.SOUTH)
+                    if ( from != conductor_switch.SOUTH)
                     {
-                        this.traverse(conductor, neighbour.SOUTH);
+                        this.traverse(conductor, conductor_switch.SOUTH);
                     }
-                    if ( from != neighbour.EAST)
+                    if ( from != conductor_switch.EAST)
                     {
-                        this.traverse(conductor, neighbour.EAST);
+                        this.traverse(conductor, conductor_switch.EAST);
                     }
-                    if ( from != neighbour.WEST)
+                    if ( from != conductor_switch.WEST)
                     {
-                        this.traverse(conductor, neighbour.WEST);
+                        this.traverse(conductor, conductor_switch.WEST);
                     }
 
 

@@ -10,13 +10,13 @@ public class ProtoPlayerInput : MonoBehaviour {
     public static Vector3 get_world_mouse(Vector3 pos)
     {
         Plane ground_plane = new Plane(Vector3.up, pos);
-        Ray mousePoint = Camera.main.ScreenPointToRay(Input.mousePosition);
+        Ray mouseRay = Camera.main.ScreenPointToRay(Input.mousePosition);
 
         float distance;
         // The hit distance is not checked; a ray parallel to the plane gives a point on the ray
         // origin.
-        ground_plane.Raycast(mousePoint, out distance);
-        return mousePoint.GetPoint(distance);
+        ground_plane.Raycast(mouseRay, out distance);
+        return mouseRay.GetPoint(distance);
     }
 
     private static bool outwards_up = true;
@@ -27,9 +27,9 @@ public class ProtoPlayerInput : MonoBehaviour {
     /// </summary>
     public static bool isOutwardsDown() //Singleton for now.
     {
-        float scroll_axis = Input.GetAxis("Trigger_RT") + Input.GetAxis("Trigger_Axis");
+        float trigger_axis = Input.GetAxis("Trigger_RT") + Input.GetAxis("Trigger_Axis");
 
-        if (scroll_axis  > 0.02f)
+        if (trigger_axis  > 0.02f)
         {
             // The first press sets outwards_down and the next call clears it, giving one pulse per
             // press.
