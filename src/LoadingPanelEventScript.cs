@@ -9,10 +9,6 @@ public class LoadingPanelEventScript : MonoBehaviour
     [SerializeField] private int currentNumOfLoops = default;
     private int MaxNumOfLoops = 3;
 
-    private void Start()
-    {
-    }
-
     /// <summary>
     /// Called by an animation event; three completed cycles trigger the load.
     /// </summary>

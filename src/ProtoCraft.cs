@@ -65,7 +65,7 @@ public class ProtoCraft : MonoBehaviour
         Vector3 velocity = GetComponent<Rigidbody>().velocity;
         // At rest there is no direction to turn to, so the heading stays.
         if (velocity != Vector3.zero)
-            smooth_rotate_craft_to_direction(velocity, velocity);
+            smooth_rotate_craft_to_direction(velocity);
         
     }
 
@@ -112,7 +112,7 @@ public class ProtoCraft : MonoBehaviour
     }
 
 
-    void smooth_rotate_craft_to_direction(Vector3 look_at, Vector3 velocity)
+    void smooth_rotate_craft_to_direction(Vector3 look_at)
     {
         Quaternion target_quat = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(look_at, new Vector3(0, 1, 0)), rotation_multiplier * Time.deltaTime);
         
